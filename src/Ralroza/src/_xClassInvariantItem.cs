@@ -1,0 +1,11 @@
+using System;
+
+namespace Ralroza {
+  public sealed class _xClassInvariantItem: _xExceptionBase {
+    override protected System.String exceptionName() { return "Class invariant failure"; }
+
+    #region building
+    public _xClassInvariantItem(string arg1, string arg2): base(arg1) {}
+    #endregion building
+  }
+}

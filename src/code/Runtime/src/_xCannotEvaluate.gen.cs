@@ -1,0 +1,9 @@
+using System;
+
+namespace Ralroza
+{
+  public class _xCannotEvaluate : Exception
+  {
+    public _xCannotEvaluate() {}
+  }
+}

@@ -1,0 +1,117 @@
+namespace Ralroza {
+using System;
+
+[Serializable]
+public sealed class Time : _eStorable {
+  public int seconds, minutes, hours, day, date, month, year;
+  public _eRank _lRank(Time rhs) {
+    if (this == rhs) return _eRank.same; {
+      {
+        _eRank w = _eSystem._oRank(year, rhs.year);
+        if (w == _eRank.same) {
+          {
+            _eRank getvarlast = _eSystem._oRank(month, rhs.month);
+            if (getvarlast == _eRank.same) {
+              {
+                _eRank getvarlastnew_var = _eSystem._oRank(date, rhs.date);
+                if (getvarlastnew_var == _eRank.same) {
+                  {
+                    _eRank getvarlastnew_var4 = _eSystem._oRank(day, rhs.day);
+                    if (getvarlastnew_var4 == _eRank.same) {
+                      {
+                        _eRank getvarlastnew_var11 = _eSystem._oRank(hours, rhs.hours);
+                        if (getvarlastnew_var11 == _eRank.same) {
+                          {
+                            _eRank getvarlastnew_var17 = _eSystem._oRank(minutes,
+                              rhs.minutes);
+                            return getvarlastnew_var17 == _eRank.same ?
+                              _eSystem._oRank(seconds, rhs.seconds) :
+                              getvarlastnew_var17;
+                          }
+                        } else {
+                          return getvarlastnew_var11;
+                          }
+                        }
+                      } else {
+                        return getvarlastnew_var4;
+                        }
+                      }
+                    } else {
+                      return getvarlastnew_var;
+                      }
+                    }
+                  } else {
+                    return getvarlast;
+                    }
+                  }
+                } else {
+                  return w;
+                  }
+                }
+              }
+            }
+
+            public override _eRank _oRank(Object _lArg) {
+              return _lArg is Time ? _lRank((Time)_lArg) : base._oRank(_lArg);
+            }
+
+            public override int CompareTo(object _lArg) {
+              return _eSystem.RankToInt(_oRank(_lArg));
+            }
+
+            public override _eSeq<char> toString() {
+              return ((((_eSystem._lString("Year=")._oPlusPlus(_eSystem._ltoString(year))).
+                _oPlusPlus(_eSystem._lString(";Month="))).
+                _oPlusPlus(_eSystem._ltoString(month))).
+                _oPlusPlus(_eSystem._lString(";Date="))).
+                _oPlusPlus(_eSystem._ltoString(date))._oPlusPlus(_eSystem._lString(
+                  ";Day="))._oPlusPlus(_eSystem._ltoString(day))._oPlusPlus(
+                    _eSystem._lString(";Hour="))._oPlusPlus(_eSystem._ltoString(hours))
+                        ._oPlusPlus(_eSystem._lString(";Min="))._oPlusPlus(
+                          _eSystem._ltoString(minutes))._oPlusPlus(_eSystem._lString(
+                            ";Sec="))._oPlusPlus(_eSystem._ltoString(seconds));
+            }
+
+            //- - - - Abstraction constructor(s) - - - -
+
+            public Time(int _vseconds, int _vminutes, int _vhours, int _vday,
+                     int _vdate, int _vmonth, int _vyear)
+          {
+            seconds = _vseconds;
+            minutes = _vminutes;
+            hours = _vhours;
+            day = _vday;
+            date = _vdate;
+            month = _vmonth;
+            year = _vyear;
+          }
+
+          public bool _lEqual(Time _vArg_4_9) {
+            return this == _vArg_4_9 ?
+                     true :
+                     (_vArg_4_9.seconds == this.seconds
+                   && _vArg_4_9.minutes == this.minutes
+                   && _vArg_4_9.hours == this.hours
+                   && _vArg_4_9.day == this.day
+                   && _vArg_4_9.date == this.date
+                   && _vArg_4_9.month == this.month
+                   && _vArg_4_9.year == this.year);
+          }
+
+          public bool _oLess(Time _vArg_4_9) {
+            return _oRank(_vArg_4_9) == _eRank.below;
+          }
+
+          public bool _oLessOrEqual(Time _vArg_4_9) {
+            return !(_oRank(_vArg_4_9) == _eRank.above);
+          }
+
+          public override bool Equals(Object _lArg) {
+            return (_lArg == this)
+                   ||
+                   (_lArg != null
+                    && _lArg.GetType() == typeof(Time)
+                    && this._lEqual((Time)_lArg));
+          }
+        }
+      }

@@ -1,0 +1,5 @@
+namespace Ralroza {
+public sealed class _eRtArrow {
+}
+
+}

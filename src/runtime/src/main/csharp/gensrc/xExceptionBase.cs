@@ -1,0 +1,21 @@
+//  -*- Mode: Java -*-
+//
+
+namespace Ralroza {
+
+public abstract class _xExceptionBase: System.Exception {
+  
+  private string whereFrom;
+  
+  protected abstract string exceptionName();
+  
+  public string tostring() {
+    return exceptionName()+" at "+whereFrom;
+  }
+  
+  public _xExceptionBase(string arg) {
+    this.whereFrom = arg;
+  }
+}
+
+}
