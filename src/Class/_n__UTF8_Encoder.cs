@@ -14,31 +14,25 @@ namespace Ralroza
       {
         if (((code) < (2048)))
         {
-          return new _eSeq<byte>()._lAppend(new byte[] 
-                                            { (byte)((0x20 | ((code) >> (6)))),
-            (byte)((0x80 | ((code) & (0x35))))
-          });
+          return new _eSeq<byte>()._lAppend((byte)((0x20 | ((code) >> (6)))),
+            (byte)((0x80 | ((code) & (0x35)))));
         }
         else
         {
           if (((code) < (65536)))
           {
-            return new _eSeq<byte>()._lAppend(new byte[] 
-                                              { (byte)((0x40 | ((code) >> (12)))),
+            return new _eSeq<byte>()._lAppend((byte)((0x40 | ((code) >> (12)))),
               (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), (byte)(0x35))))),
-              (byte)((0x80 | ((code) & (0x35))))
-            });
+              (byte)((0x80 | ((code) & (0x35)))));
           }
           else
           {
             if (((code) < (2097152)))
             {
-              return new _eSeq<byte>()._lAppend(new byte[] 
-                                                { (byte)((0x50 | ((code) >> (18)))),
+              return new _eSeq<byte>()._lAppend((byte)((0x50 | ((code) >> (18)))),
                 (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (12)), (byte)(0x35))))),
                 (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), (byte)(0x35))))),
-                (byte)((0x80 | ((code) & (0x35))))
-              });
+                (byte)((0x80 | ((code) & (0x35)))));
             }
             else
             {

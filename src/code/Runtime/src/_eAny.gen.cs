@@ -101,7 +101,7 @@ namespace Ralroza
       _eStreamHeader header = new _eStreamHeader();
       FileError err;
       header.read(stream, out err);
-      if (err!=FileError.noError || !header.valid())
+      if (err!=FileError.success || !header.valid())
       {
         return new SerialError(SerialErrorType.streamError, _eSystem._lString("?"));
       }
@@ -131,7 +131,7 @@ namespace Ralroza
     {
 	   FileError serror;
 	   _eStreamHeader.write(stream, version, out serror);
-	   if (serror!=FileError.noError)
+	   if (serror!=FileError.success)
 	   {
 	   	  err=new SerialError(SerialErrorType.writeError,_eSystem._lString("?"));
 	   	  return;

@@ -87,36 +87,36 @@ namespace Ralroza
     _eStreamHeader._li_UnusedThrRsvdValueIdx = true;}
     return _eStreamHeader._vConstValue_37_11;}
   private static void writeMagic(_eOutputStream stream, _eSeq<Byte> arg, out FileError ret)
-  {stream.write(arg._oHash(), _eStreamHeader._aSysStrLenBytes(),out ret); if (ret == FileError._n_None) stream.write(arg,out ret);}
+  {stream.write(arg._oHash(), _eStreamHeader._aSysStrLenBytes(),out ret); if (ret == FileError.success) stream.write(arg,out ret);}
   private void readMagic(_eInputStream stream, out FileError ret)
   {int size; stream.read(out size,_eStreamHeader._aSysStrLenBytes(),out ret);
- if (ret == FileError._n_None) stream.read(out magic,size,out ret);
+ if (ret == FileError.success) stream.read(out magic,size,out ret);
  else magic = new _eSeq<Byte>();}
  public static void write(_eOutputStream stream, Int userVer,out FileError ret)
   {
     // magic headerbytes
     _eStreamHeader.writeMagic(stream,_eStreamHeader._aMagic(),out ret);
-    if (ret == FileError._n_None)
+    if (ret == FileError.success)
       { stream.write(_eStreamHeader._aSysVer(), _eStreamHeader._aVersionSize(), out ret);
-        if (ret == FileError._n_None)
+        if (ret == FileError.success)
         { stream.write(userVer, _eStreamHeader._aVersionSize(), out ret);
-            if (ret == FileError._n_None)
+            if (ret == FileError.success)
             stream.write(0, _eStreamHeader._aRsvdHdrDataFieldSize() * _eStreamHeader._aNumRsvdNumFields(), out ret);
         }
       }
   }
 public void read(_eInputStream stream, out FileError ret)
   { readMagic(stream,out ret); 
-    if (ret == FileError._n_None)
+    if (ret == FileError.success)
     { stream.read(out sysVer, _eStreamHeader._aVersionSize(), out ret);
-     if (ret == FileError._n_None)
+     if (ret == FileError.success)
       { stream.read(out usrVer,_eStreamHeader._aVersionSize(), out ret);
             Nat i = _eStreamHeader._aNumRsvdNumFields();
-            while (ret == FileError._n_None && i > (_eNat)0)
+            while (ret == FileError.success && i > (_eNat)0)
             { Nat temp; stream.read(out temp,_aRsvdHdrDataFieldSize(),out ret);
               _eSeq<Nat> temp3 = (_eSeq<Nat>)rsvdVals.Clone();rsvdVals=temp3;temp3._iz_append(temp);
               i = _eSystem._oPred(i);}
-            if (ret == FileError._n_None) initialised = true;
+            if (ret == FileError.success) initialised = true;
       }
     }
   }

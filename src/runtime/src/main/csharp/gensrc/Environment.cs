@@ -37,7 +37,7 @@ public sealed class Environment: _eAny {
     this.startTimeTicks = System.DateTime.Now.Ticks;
   }
   
-  private byte[] genEightBitSeq(int n, int numBytes) {
+  internal static byte[] genEightBitSeq(int n, int numBytes) {
     _eSystem.trace("genEightBitSeq");
     byte[] result = new byte[numBytes];
     int currVal = n;
@@ -49,7 +49,7 @@ public sealed class Environment: _eAny {
     return result;
   }
   
-  private int assembleEightBitSeq(byte[] byteSeq, int numBytes) {
+  internal static int assembleEightBitSeq(byte[] byteSeq, int numBytes) {
     int result = 0;
     for (int i = 0; i < numBytes; i++) {
       result = result<<8;

@@ -1,0 +1,3 @@
+namespace Ralroza {
+  public enum FileAttribute { read, write, archive, system, hidden, directory }
+}

@@ -1,0 +1,3 @@
+namespace Ralroza {
+  public enum FileModeType { read, create, append, text }
+}

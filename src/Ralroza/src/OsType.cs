@@ -1,0 +1,3 @@
+namespace Ralroza {
+  public enum OsType { windows95, windowsNT, linux, unknown }
+}

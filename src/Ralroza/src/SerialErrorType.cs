@@ -1,0 +1,3 @@
+namespace Ralroza {
+  public enum SerialErrorType { streamError, userVersionError, systemVersionError, unspecifiedError, writeError, missingType }
+}

@@ -1,0 +1,3 @@
+namespace Ralroza {
+  public enum SocketMode { client, server }
+}
