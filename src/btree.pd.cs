@@ -595,7 +595,7 @@ public static class _jBtree {
          if (arg._v1 != 0) {
            _eVector<_eBaseNode<X>> new_this5 = (_eVector<_eBaseNode<X>>) (branch.Clone());
            branch = new_this5;
-           new_this5._osIndex(arg._v0).doDrop(arg._v1);
+           new_this5._osIndex(pullpoint._v1 == 0 ? pullpoint._v0 : _eSystem._oSucc(pullpoint._v0)).doDrop(arg._v1);
          }
        }
      len = len - dellen;
