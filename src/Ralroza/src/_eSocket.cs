@@ -153,6 +153,10 @@ namespace Ralroza {
           res = new _eEnum<SocketError>(SocketError.ioError);
           return;
         }
+        if (iCount == 0) {
+          res = new _eEnum<SocketError>(SocketError.connectionNotOpen);
+          return;
+        }
         i += iCount;
       }          
       _eSeq<byte> aseq = new _eSeq<byte>();
@@ -210,6 +214,7 @@ namespace Ralroza {
           msgsock.Close();
         }
       } catch (IOException) {}
+      socketStream = null;
       seError = SocketError.ioError;
       res.value = false;
       try {
@@ -285,7 +290,7 @@ namespace Ralroza {
         } catch (UnauthorizedAccessException) {
           seError = SocketError.initError;
           return;
-        } catch (IOException) {
+        } catch (SocketException) {
           seError = SocketError.ioError;
           return;
         }
