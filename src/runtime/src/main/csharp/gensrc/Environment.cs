@@ -992,8 +992,8 @@ public sealed class Environment: _eAny {
     _eSystem.trace("getOsInfo");
     System.Version v = System.Environment.OSVersion.Version;
     return new OsInfo(whichOStype(),
-		      v.Major, v.MajorRevision,
-		      v.Minor, v.MinorRevision);
+		      v.Major, v.Minor,
+		      v.MajorRevision, v.MinorRevision);
   }
   
   public void setMaxCheckNestLevel(int level) {
