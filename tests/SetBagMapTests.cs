@@ -119,6 +119,10 @@ public class SetBagMapTests {
     Assert.Equal("map{1->10,2->20}", Cs(m._oStarStar(oneTwo)));
     Assert.Equal("map{3->30}", Cs(m._oMinusMinus(oneTwo)));
     Assert.Equal("map{1->11,2->20,3->30,4->40}", Cs(m._oPlusPlus(added._oPlusPlus(replaced))));
+    _eMap<int, int> merged = (_eMap<int, int>)m.Clone();
+    merged._osPlusPlus(added._oPlusPlus(replaced));
+    Assert.Equal("map{1->11,2->20,3->30,4->40}", Cs(merged));
+    Assert.Equal("map{1->10,2->20,3->30}", Cs(m));
     Assert.True(m._oHashHash(new _eSet<int>(4)) && !m._oHashHash(added));
   }
 
