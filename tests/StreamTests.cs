@@ -67,6 +67,18 @@ public class StreamTests : InTempDir {
   }
 
   [Fact]
+  public void TheOtherVersionsEncodersAndDecodersWorkLikeTheTablesOnes() {
+    CharEncoder utf8 = CharEncoderDecoder.getEncoder(Str("utf8"));
+    foreach (char c in "hé€")
+      Assert.Equal(List(Bytes(utf8.encode(c))), List(Bytes(new _n__UTF8_Encoder().encode(c))));
+    MemoryStream bytes = new MemoryStream(new byte[] { 0x68, 0x80, 0xC3, 0xA9, 0xE2, 0x82, 0xAC });
+    Assert.Equal("hé€", Decode(new _eStandardInputStream(bytes), new _n__UTF8_Decoder(), 3));
+    MemoryStream letters = new MemoryStream(new byte[] { 0x75, 0x7A, 0x75, 0x7A });
+    Assert.Equal("uz", Decode(new _eStandardInputStream(letters), new _n__AsciiDecoder(), 2));
+    Assert.Equal("uz", Decode(new _eStandardInputStream(letters), new _n__DefaultDecoder(), 2));
+  }
+
+  [Fact]
   public void StreamsCarryBytesNumbersAndRealsUntilTheEnd() {
     FileError e;
     MemoryStream memory = new MemoryStream();

@@ -10,11 +10,12 @@ namespace Ralroza
     }
     public override void reset()
     {
+      this.b = ((byte)(0));
     }
     public override bool charReady()
     {
       int y = ((int)((b)));
-      if ((((117 <= (y)) || ((((y) < (32)))))))
+      if ((((127 <= (y)) || ((((y) < (32)))))))
       {
         return ((((10 == (b)) || ((13 == (b))))));
       }

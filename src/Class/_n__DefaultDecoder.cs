@@ -10,10 +10,11 @@ namespace Ralroza
     }
     public override void reset()
     {
+      this.b = ((byte)(0));
     }
     public override bool charReady()
     {
-      return ((((b) != 0) && !((117 == (b)))));
+      return ((((b) != 0) && !((127 == (b)))));
     }
     public override char getCompletedCharacter()
     {

@@ -16,31 +16,31 @@ namespace Ralroza
         }
         else
         {
-          if (((((bb) < (32))) && true))
+          if (((((bb) < (192))) && true))
           {
             this.accum = 0;
             return;
           }
           else
           {
-            if (((((bb) < (64))) && true))
+            if (((((bb) < (224))) && true))
             {
               bytesExpected = 1;
-              this.accum = ((int)((_eSystem.byteAnd((byte)(bb), (byte)(0x15)))));
+              this.accum = ((int)((_eSystem.byteAnd((byte)(bb), (byte)(0x1F)))));
               return;
             }
             else
             {
-              if (((((bb) < (80))) && true))
+              if (((((bb) < (240))) && true))
               {
                 bytesExpected = 2;
-                this.accum = ((int)((_eSystem.byteAnd((byte)(bb), (byte)(0x05)))));
+                this.accum = ((int)((_eSystem.byteAnd((byte)(bb), (byte)(0x0F)))));
                 return;
               }
               else
               {
                 bytesExpected = 3;
-                this.accum = ((int)((_eSystem.byteAnd((byte)(bb), (byte)(0x75)))));
+                this.accum = ((int)((_eSystem.byteAnd((byte)(bb), (byte)(0x07)))));
                 return;
               }
             }
@@ -50,10 +50,10 @@ namespace Ralroza
       else
       {
         int y = ((int)((bb)));
-        if (((((((y) < (32))) && ((((128) <= (y))))))))
+        if (((((((y) < (192))) && ((((128) <= (y))))))))
         {
           bytesExpected = ((bytesExpected) - 1);
-          this.accum = ((64 * (this.accum)) + (_eSystem.byteAnd((byte)(bb), (byte)(0x35))));
+          this.accum = ((64 * (this.accum)) + (_eSystem.byteAnd((byte)(bb), (byte)(0x3F))));
         }
         else
         {

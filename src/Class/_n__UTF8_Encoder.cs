@@ -5,7 +5,7 @@ namespace Ralroza
   {
     public override _eSeq<byte> encode(char c)
     {
-      byte code = ((byte)(c));
+      int code = ((int)(c));
       if (((code) < (128)))
       {
         return new _eSeq<byte>((byte)(code));
@@ -14,25 +14,25 @@ namespace Ralroza
       {
         if (((code) < (2048)))
         {
-          return new _eSeq<byte>()._lAppend((byte)((0x20 | ((code) >> (6)))),
-            (byte)((0x80 | ((code) & (0x35)))));
+          return new _eSeq<byte>()._lAppend((byte)((0xC0 | ((code) >> (6)))),
+            (byte)((0x80 | ((code) & (0x3F)))));
         }
         else
         {
           if (((code) < (65536)))
           {
-            return new _eSeq<byte>()._lAppend((byte)((0x40 | ((code) >> (12)))),
-              (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), (byte)(0x35))))),
-              (byte)((0x80 | ((code) & (0x35)))));
+            return new _eSeq<byte>()._lAppend((byte)((0xE0 | ((code) >> (12)))),
+              (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), (byte)(0x3F))))),
+              (byte)((0x80 | ((code) & (0x3F)))));
           }
           else
           {
             if (((code) < (2097152)))
             {
-              return new _eSeq<byte>()._lAppend((byte)((0x50 | ((code) >> (18)))),
-                (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (12)), (byte)(0x35))))),
-                (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), (byte)(0x35))))),
-                (byte)((0x80 | ((code) & (0x35)))));
+              return new _eSeq<byte>()._lAppend((byte)((0xF0 | ((code) >> (18)))),
+                (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (12)), (byte)(0x3F))))),
+                (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), (byte)(0x3F))))),
+                (byte)((0x80 | ((code) & (0x3F)))));
             }
             else
             {
