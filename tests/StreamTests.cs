@@ -1,5 +1,7 @@
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using Ralroza;
 using Xunit;
 using static Support;
@@ -157,5 +159,24 @@ public class StreamTests : InTempDir {
     Assert.Equal(SerialErrorType.streamError, ((SerialError)Load("header", 0, 9)).type);
     File.WriteAllBytes(Path.Combine(dir, "body"), stored.Take(stored.Length - 40).ToArray());
     Assert.Equal(SerialErrorType.unspecifiedError, ((SerialError)Load("body", 0, 9)).type);
+    FileError e;
+    _eFileOutputStream other = new _eFileOutputStream(Open("other", FileMode.create()), env);
+    _eStreamHeader.write(other, 3, out e);
+#pragma warning disable SYSLIB0011
+    new BinaryFormatter().Serialize(other.getCsharpStream(), new NotStored());
+#pragma warning restore SYSLIB0011
+    other.close(out e);
+    Assert.Equal(SerialErrorType.unspecifiedError, ((SerialError)Load("other", 0, 9)).type);
+    Assert.False(NotStored.loaded);
+  }
+
+  // An object of a type that no stored Perfect object holds; it marks when it is loaded
+  [System.Serializable]
+  public class NotStored {
+    public static bool loaded;
+    [OnDeserialized]
+    void Loaded(StreamingContext context) {
+      loaded = true;
+    }
   }
 }

@@ -117,6 +117,7 @@ namespace Ralroza
       {
         System.Runtime.Serialization.IFormatter deserializer
               = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+        deserializer.Binder = new _eStoredTypeBinder();
         return (_eAny)deserializer.Deserialize(stream.getCsharpStream());
       }
        
@@ -126,6 +127,27 @@ namespace Ralroza
       }
     }
     
+    /// <summary>Binds only the types that stored Perfect objects are made of, so that no other type's code runs while loading.</summary>
+    private sealed class _eStoredTypeBinder : System.Runtime.Serialization.SerializationBinder
+    {
+      public override Type BindToType(string assemblyName, string typeName)
+      {
+        Type t = Type.GetType(typeName + ", " + assemblyName, true);
+        if (!allowed(t))
+          throw new System.Runtime.Serialization.SerializationException("Not a stored Perfect type: " + typeName);
+        return t;
+      }
+
+      private static bool allowed(Type t)
+      {
+        if (t.IsArray) return allowed(t.GetElementType());
+        foreach (Type arg in t.GetGenericArguments())
+          if (!allowed(arg)) return false;
+        return t.IsPrimitive || t.IsEnum || t == typeof(String)
+          || t.Assembly == typeof(_eAny).Assembly || typeof(_eAny).IsAssignableFrom(t);
+      }
+    }
+
     /// <summary>Store the given _eStorable object.</summary>
 	public static void _lStoreObject(_eStorable obj, Environment env, _eOutputStream stream, int version, out SerialError err)
     {
