@@ -1,6 +1,5 @@
 namespace Ralroza {
 using System;
-using System.Linq;
 
 // Public declaration
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.IO.Ports;
 
 namespace Ralroza {
   public sealed class _eSocket : _eAny {
