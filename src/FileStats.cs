@@ -22,7 +22,7 @@ namespace Ralroza {
                 while (attribCount != iumber) {
                     if (FileSeqV._oIndex(iumber) != null)
                         FileSeqVCollapsed = FileSeqVCollapsed.append(FileSeqV._oIndex(iumber));
-                    iumber = (int)_eSystem._oSucc(iumber);
+                    iumber = _eSystem._oSucc(iumber);
                 }
             return _eSystem._lString("FileStats object represents a ")._oPlusPlus(
                 ((attribs._ovIn(FileAttribute.directory)

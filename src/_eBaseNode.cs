@@ -19,7 +19,7 @@ namespace Ralroza {
             while (i < max && head == true) {
                 head = (cp.notLessThan(_oIndex((i)), _oIndex(_eSystem._oPred(i))));
                 if (head)
-                    i = (int)_eSystem._oSucc(i);
+                    i = _eSystem._oSucc(i);
             } // while
             return head;
         }

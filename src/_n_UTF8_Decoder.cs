@@ -60,7 +60,7 @@ namespace Ralroza {
             {
                 int b = _eSystem._oPlus(bb);
                 if ((b < 192) && (128 <= b)) {
-                    bytesExpected = (int)_eSystem._oPred(bytesExpected);
+                    bytesExpected = _eSystem._oPred(bytesExpected);
                     accum = (_eSystem.intAnd(_eSystem._oPlus(bb), 63) + _eSystem.intShl(accum, 6));
 
                     if (bytesExpected == 0) {

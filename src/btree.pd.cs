@@ -88,7 +88,7 @@ public static class _jBtree {
            _eVector<X> new_this = (_eVector<X>) (result.v.Clone());
            result.v = new_this;
            new_this.insertSlice(((_eLeafNode<X>) a).v.getSection(), aa._oHash(), 0, fillup);
-           _eLeafNode<X> razr = (_eLeafNode<X>) ((_eLeafNode<X>)a).Clone();
+           _eLeafNode<X> razr = (_eLeafNode<X>) a.Clone();
            razr.delete(0, fillup);
            return new _eBranchNode<X>(result, razr);
          } else {
@@ -277,14 +277,14 @@ public static class _jBtree {
          result.len = result.len + returned._v1.length();
          _eVector<_eBaseNode<X>> res = (_eVector<_eBaseNode<X>>) result.branch.Clone();
          result.branch = res;
-         res.add((_eBaseNode<X>) returned._v1);
+         res.add(returned._v1);
          return new _eMultiple_2<_eBaseNode<X>, _eBaseNode<X>>(result, null);
        } else {
 
            return new _eMultiple_2<_eBaseNode<X>, _eBaseNode<X>> (
                    this,
                    new _eBranchNode<X> (
-                     (_eBaseNode<X>) returned._v1 
+                     returned._v1 
                     )
                     );
          }

@@ -10,11 +10,11 @@ namespace Ralroza
     }
     public override void reset()
     {
-      this.b = ((byte)(0));
+      this.b = 0;
     }
     public override bool charReady()
     {
-      int y = ((int)((b)));
+      int y = b;
       if ((((127 <= (y)) || ((((y) < (32)))))))
       {
         return ((((10 == (b)) || ((13 == (b))))));
@@ -42,7 +42,7 @@ namespace Ralroza
     }
     public _n__AsciiDecoder()
     {
-      this.b = ((byte)(0));
+      this.b = 0;
     }
   }
 }

@@ -10,7 +10,7 @@ namespace Ralroza
     }
     public override void reset()
     {
-      this.b = ((byte)(0));
+      this.b = 0;
     }
     public override bool charReady()
     {
@@ -34,7 +34,7 @@ namespace Ralroza
     }
     public _n__DefaultDecoder()
     {
-      this.b = ((byte)(0));
+      this.b = 0;
     }
   }
 }

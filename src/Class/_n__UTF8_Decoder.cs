@@ -11,7 +11,7 @@ namespace Ralroza
       {
         if (((((bb) < (128))) && true))
         {
-          this.accum = ((int)((bb)));
+          this.accum = bb;
           return;
         }
         else
@@ -26,7 +26,7 @@ namespace Ralroza
             if (((((bb) < (224))) && true))
             {
               bytesExpected = 1;
-              this.accum = ((int)((_eSystem.byteAnd((byte)(bb), (byte)(0x1F)))));
+              this.accum = _eSystem.byteAnd(bb, 0x1F);
               return;
             }
             else
@@ -34,13 +34,13 @@ namespace Ralroza
               if (((((bb) < (240))) && true))
               {
                 bytesExpected = 2;
-                this.accum = ((int)((_eSystem.byteAnd((byte)(bb), (byte)(0x0F)))));
+                this.accum = _eSystem.byteAnd(bb, 0x0F);
                 return;
               }
               else
               {
                 bytesExpected = 3;
-                this.accum = ((int)((_eSystem.byteAnd((byte)(bb), (byte)(0x07)))));
+                this.accum = _eSystem.byteAnd(bb, 0x07);
                 return;
               }
             }
@@ -49,11 +49,11 @@ namespace Ralroza
       }
       else
       {
-        int y = ((int)((bb)));
+        int y = bb;
         if (((((((y) < (192))) && ((((128) <= (y))))))))
         {
           bytesExpected = ((bytesExpected) - 1);
-          this.accum = ((64 * (this.accum)) + (_eSystem.byteAnd((byte)(bb), (byte)(0x3F))));
+          this.accum = ((64 * (this.accum)) + (_eSystem.byteAnd(bb, 0x3F)));
         }
         else
         {

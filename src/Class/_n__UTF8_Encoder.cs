@@ -5,7 +5,7 @@ namespace Ralroza
   {
     public override _eSeq<byte> encode(char c)
     {
-      int code = ((int)(c));
+      int code = c;
       if (((code) < (128)))
       {
         return new _eSeq<byte>((byte)(code));
@@ -22,7 +22,7 @@ namespace Ralroza
           if (((code) < (65536)))
           {
             return new _eSeq<byte>()._lAppend((byte)((0xE0 | ((code) >> (12)))),
-              (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), (byte)(0x3F))))),
+              (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), 0x3F)))),
               (byte)((0x80 | ((code) & (0x3F)))));
           }
           else
@@ -30,8 +30,8 @@ namespace Ralroza
             if (((code) < (2097152)))
             {
               return new _eSeq<byte>()._lAppend((byte)((0xF0 | ((code) >> (18)))),
-                (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (12)), (byte)(0x3F))))),
-                (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), (byte)(0x3F))))),
+                (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (12)), 0x3F)))),
+                (byte)((0x80 | (_eSystem.byteAnd((byte)((code) >> (6)), 0x3F)))),
                 (byte)((0x80 | ((code) & (0x3F)))));
             }
             else

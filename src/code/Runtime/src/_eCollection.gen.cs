@@ -23,7 +23,7 @@ namespace Ralroza
       int i = 0;
       while (count > i)
       {
-        parts = parts.append(_eSystem._ltoString((object)members._oIndex(i)));
+        parts = parts.append(_eSystem._ltoString(members._oIndex(i)));
         i = _eSystem._oSucc(i);
       }
       return RtsGlobals.interleave<char>(parts, _eSystem._lString(","));

@@ -9,7 +9,7 @@ public class CharEncoderDecoder : _eAny
    static private bool _li_encodingTable = false;
    static _eMap<_eSeq<Char>,_ePair<CharEncoder,CharDecoder>> encodingTable()
   { if (CharEncoderDecoder._li_encodingTable == false)
-    { CharEncoderDecoder._vConstValue_9_11 = new _eMap<_eSeq<Char>,_ePair<CharEncoder,CharDecoder>>(new _eSeq<_eSeq<Char>>()._lAppend(_eSystem._lString(""),_eSystem._lString("default"),_eSystem._lString("ascii"),_eSystem._lString("utf8")), null, new _eSeq<_ePair<CharEncoder,CharDecoder>>()._lAppend(new _ePair<CharEncoder,CharDecoder>((CharEncoder) new _n_DefaultEncoder(),(CharDecoder) new _n_DefaultDecoder()),new _ePair<CharEncoder,CharDecoder>((CharEncoder) new _n_DefaultEncoder(),(CharDecoder) new _n_DefaultDecoder()),new _ePair<CharEncoder,CharDecoder>((CharEncoder) new _n_AsciiEncoder(),(CharDecoder) new _n_AsciiDecoder()),new _ePair<CharEncoder,CharDecoder>((CharEncoder) new _n_UTF8_Encoder(),(CharDecoder) new _n_UTF8_Decoder())));
+    { CharEncoderDecoder._vConstValue_9_11 = new _eMap<_eSeq<Char>,_ePair<CharEncoder,CharDecoder>>(new _eSeq<_eSeq<Char>>()._lAppend(_eSystem._lString(""),_eSystem._lString("default"),_eSystem._lString("ascii"),_eSystem._lString("utf8")), null, new _eSeq<_ePair<CharEncoder,CharDecoder>>()._lAppend(new _ePair<CharEncoder,CharDecoder>(new _n_DefaultEncoder(),new _n_DefaultDecoder()),new _ePair<CharEncoder,CharDecoder>(new _n_DefaultEncoder(),new _n_DefaultDecoder()),new _ePair<CharEncoder,CharDecoder>(new _n_AsciiEncoder(),new _n_AsciiDecoder()),new _ePair<CharEncoder,CharDecoder>(new _n_UTF8_Encoder(),new _n_UTF8_Decoder())));
       CharEncoderDecoder._li_encodingTable = true;}
 return CharEncoderDecoder._vConstValue_9_11;}
    static public bool isRecognisedEncoding(_eSeq<Char> s)

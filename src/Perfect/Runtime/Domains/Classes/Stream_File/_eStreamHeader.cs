@@ -1,7 +1,6 @@
 using System;
 using Nat = System.Int32;
 using Int = System.Int32;
-using _eNat = System.Int32;
 
 namespace Ralroza
 {
@@ -20,70 +19,70 @@ namespace Ralroza
   private static bool _li_SysVer = false;
   public static Nat _aSysVer()
   {if (_eStreamHeader._li_SysVer == false)
-  {_eStreamHeader._vConstValue_22_11 = (_eNat)0;
+  {_eStreamHeader._vConstValue_22_11 = 0;
     _eStreamHeader._li_SysVer = true;}
     return _eStreamHeader._vConstValue_22_11;}
   private static Nat _vConstValue_24_11;
   private static bool _li_MagicLength = false;
   private static Nat _aMagicLength()
   {if (_eStreamHeader._li_MagicLength == false)
-  {_eStreamHeader._vConstValue_24_11 = (_eNat)2 + _eStreamHeader._aMagic()._oHash();
+  {_eStreamHeader._vConstValue_24_11 = 2 + _eStreamHeader._aMagic()._oHash();
     _eStreamHeader._li_MagicLength = true;}
     return _eStreamHeader._vConstValue_24_11;}
   private static Nat _vConstValue_25_11;
   private static bool _li_VersionSize = false;
   private static Nat _aVersionSize()
   {if (_eStreamHeader._li_VersionSize == false)
-  {_eStreamHeader._vConstValue_25_11 = (_eNat)2;
+  {_eStreamHeader._vConstValue_25_11 = 2;
     _eStreamHeader._li_VersionSize = true;}
     return _eStreamHeader._vConstValue_25_11;}
   private static Nat _vConstValue_26_11;
   private static bool _li_RsvdHdrDataFieldSize = false;
   private static Nat _aRsvdHdrDataFieldSize()
   {if (_eStreamHeader._li_RsvdHdrDataFieldSize == false)
-  {_eStreamHeader._vConstValue_26_11 = (_eNat)8;
+  {_eStreamHeader._vConstValue_26_11 = 8;
     _eStreamHeader._li_RsvdHdrDataFieldSize = true;}
     return _eStreamHeader._vConstValue_26_11;}
   private static Nat _vConstValue_28_11;
   private static bool _li_NumRsvdNumFields = false;
   private static Nat _aNumRsvdNumFields()
   {if (_eStreamHeader._li_NumRsvdNumFields == false)
-  {_eStreamHeader._vConstValue_28_11 = (_eNat)4;
+  {_eStreamHeader._vConstValue_28_11 = 4;
     _eStreamHeader._li_NumRsvdNumFields = true;}
     return _eStreamHeader._vConstValue_28_11;}
   private static Nat _vConstValue_31_11;
   private static bool _li_SysStrLenBytes = false;
   public static Nat _aSysStrLenBytes()
   {if (_eStreamHeader._li_SysStrLenBytes == false)
-  {_eStreamHeader._vConstValue_31_11 = (_eNat)2;
+  {_eStreamHeader._vConstValue_31_11 = 2;
     _eStreamHeader._li_SysStrLenBytes = true;}
     return _eStreamHeader._vConstValue_31_11;}
   private static Nat _vConstValue_34_11;
   private static bool _li_UnusedZroRsvdValueIdx = false;
   private static Nat _aUnusedZroRsvdValueIdx()
   {if (_eStreamHeader._li_UnusedZroRsvdValueIdx == false)
-  {_eStreamHeader._vConstValue_34_11 = (_eNat)0;
+  {_eStreamHeader._vConstValue_34_11 = 0;
     _eStreamHeader._li_UnusedZroRsvdValueIdx = true;}
     return _eStreamHeader._vConstValue_34_11;}
   private static Nat _vConstValue_35_11;
   private static bool _li_UnusedOneRsvdValueIdx = false;
   private static Nat _aUnusedOneRsvdValueIdx()
   {if (_eStreamHeader._li_UnusedOneRsvdValueIdx == false)
-  {_eStreamHeader._vConstValue_35_11 = (_eNat)1;
+  {_eStreamHeader._vConstValue_35_11 = 1;
     _eStreamHeader._li_UnusedOneRsvdValueIdx = true;}
     return _eStreamHeader._vConstValue_35_11;}
   private static Nat _vConstValue_36_11;
   private static bool _li_UnusedTwoRsvdValueIdx = false;
   private static Nat _aUnusedTwoRsvdValueIdx()
   {if (_eStreamHeader._li_UnusedTwoRsvdValueIdx == false)
-  {_eStreamHeader._vConstValue_36_11 = (_eNat)2;
+  {_eStreamHeader._vConstValue_36_11 = 2;
     _eStreamHeader._li_UnusedTwoRsvdValueIdx = true;}
     return _eStreamHeader._vConstValue_36_11;}
   private static Nat _vConstValue_37_11;
   private static bool _li_UnusedThrRsvdValueIdx = false;
   private static Nat _aUnusedThrRsvdValueIdx()
   {if (_eStreamHeader._li_UnusedThrRsvdValueIdx == false)
-  {_eStreamHeader._vConstValue_37_11 = (_eNat)3;
+  {_eStreamHeader._vConstValue_37_11 = 3;
     _eStreamHeader._li_UnusedThrRsvdValueIdx = true;}
     return _eStreamHeader._vConstValue_37_11;}
   private static void writeMagic(_eOutputStream stream, _eSeq<Byte> arg, out FileError ret)
@@ -112,7 +111,7 @@ public void read(_eInputStream stream, out FileError ret)
      if (ret == FileError.success)
       { stream.read(out usrVer,_eStreamHeader._aVersionSize(), out ret);
             Nat i = _eStreamHeader._aNumRsvdNumFields();
-            while (ret == FileError.success && i > (_eNat)0)
+            while (ret == FileError.success && i > 0)
             { Nat temp; stream.read(out temp,_aRsvdHdrDataFieldSize(),out ret);
               _eSeq<Nat> temp3 = (_eSeq<Nat>)rsvdVals.Clone();rsvdVals=temp3;temp3._iz_append(temp);
               i = _eSystem._oPred(i);}
@@ -129,7 +128,7 @@ public void read(_eInputStream stream, out FileError ret)
   // currently only one system version supported, but this maybe
   // relevant in the future when we have more sophisticated streaming
  public _eStreamHeader()
- {magic = new _eSeq<Byte>(); sysVer = (_eNat) 0; usrVer = (_eNat) 0; rsvdVals = new _eSeq<Nat>(); initialised = false;}
+ {magic = new _eSeq<Byte>(); sysVer = 0; usrVer = 0; rsvdVals = new _eSeq<Nat>(); initialised = false;}
   public bool _lEqual(_eStreamHeader _vArg_19_11) {return (object.ReferenceEquals(this, _vArg_19_11) || (_vArg_19_11.magic._lEqual(magic) && _vArg_19_11.sysVer == sysVer && _vArg_19_11.usrVer == usrVer && _vArg_19_11.rsvdVals._lEqual(rsvdVals) && _vArg_19_11.initialised == initialised));}
   public override bool Equals(Object _lArg) 
     {return object.ReferenceEquals(_lArg,this) || (!object.ReferenceEquals(_lArg,null) && _lArg.GetType() == typeof(_eStreamHeader) && _lEqual((_eStreamHeader)_lArg));}

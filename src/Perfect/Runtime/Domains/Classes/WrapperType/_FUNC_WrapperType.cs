@@ -78,7 +78,7 @@ private _eMultiple_2<_eNat,_eNat> binSearchDom(X x)
 {  _eNat low = 0;
    _eNat high = members._oHash();
    bool found = false;
-   _eNat foundPos = (_eNat)0;  
+   _eNat foundPos = 0;  
    while (!found && low != high)
    { foundPos = _eSystem._oDiv(low + high,2);
      _eRank _dr3 = _eSystem._oRank(x,members._oIndex(foundPos).x);
@@ -126,8 +126,8 @@ else
   _eRank result = _eSystem._oRank(members._oIndex(_eSystem._oPred(thisSize)).x,
                                      otherMembers._oIndex((_eSystem._oPred(thisSize))).x);
   if (result != _eRank.same) return result;
-  result = _eSystem._oRank(members._oIndex((_eNat)0).x,
-                                     otherMembers._oIndex((_eNat)0).x);
+  result = _eSystem._oRank(members._oIndex(0).x,
+                                     otherMembers._oIndex(0).x);
   if (result != _eRank.same) return result;
   return _eRank.same;
  }
@@ -137,7 +137,7 @@ public override _eSeq<Char> toString()
 { 
    _eSeq<_eSeq<Char>> temp1 = new _eSeq<_eSeq<Char>>();
    _eNat tempHash = members._oHash();
-    for (_eNat counter = (_eNat)0; counter < tempHash; counter = _eSystem._oSucc(counter))
+    for (_eNat counter = 0; counter < tempHash; counter = _eSystem._oSucc(counter))
     { _ePair<X,Y> x = members._oIndex(counter); 
       temp1 = temp1.append(_eSystem._ltoString(x.x)
                 ._oPlusPlus(_eSystem._lString("->"))._oPlusPlus(_eSystem._ltoString(x.y)));
@@ -246,7 +246,7 @@ public _eSet<Y> ran()
 }
 public _eBag<Y> ranb()
 { _eBag<Y> l = new _eBag<Y>();
-  _eBag<_eNat> doms = _eSystem._oRange((_eNat)0,_eSystem._oPred(_oHash())).ranb();
+  _eBag<_eNat> doms = _eSystem._oRange(0,_eSystem._oPred(_oHash())).ranb();
   _eNat szDoms = doms._oHash(); 
   for (_eNat i = 0; i < szDoms; i = _eSystem._oSucc(i))
   {  l = l.append(members._oIndex(doms._oIndex(i)).y);}
@@ -320,7 +320,7 @@ public _eMap<X,Y> append(_ePair<X,Y> a)
 public void _iz_remove(X el)
 { _eMultiple_2<_eNat,_eNat> result = matchFirst(el);
     if (result._v1 != result._v0)
-    { _eBaseNode<_ePair<X,Y>> temp = (_eBaseNode<_ePair<X,Y>>)members.Clone();members=temp;temp.delete(result._v0,(_eNat)1);}
+    { _eBaseNode<_ePair<X,Y>> temp = (_eBaseNode<_ePair<X,Y>>)members.Clone();members=temp;temp.delete(result._v0,1);}
 }
 public _eMap<X,Y> @remove(X el)
 { _eMultiple_2<_eNat,_eNat> result = matchFirst(el);
@@ -328,7 +328,7 @@ public _eMap<X,Y> @remove(X el)
     _eMap<X,Y> temp = (_eMap<X,Y>)Clone();
     _eBaseNode<_ePair<X,Y>> temp2 = (_eBaseNode<_ePair<X,Y>>)temp.members.Clone();
     temp.members = temp2;
-    temp2.delete(result._v0,(_eNat)1);
+    temp2.delete(result._v0,1);
     return temp;
 }
          public _eRank _lRank(_eMap<X,Y> rhs)

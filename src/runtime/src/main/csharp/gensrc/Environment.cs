@@ -77,16 +77,16 @@ public sealed class Environment: _eAny {
     bool appendMode = mode._ovIn(FileModeType.append);
     bool createMode = mode._ovIn(FileModeType.create);
     bool readMode   = mode._ovIn(FileModeType.read);
-    System.IO.FileMode csMode = (System.IO.FileMode)(createMode
+    System.IO.FileMode csMode = createMode
                                       ? System.IO.FileMode.Create
                                           : (appendMode && !readMode
                                                         ? System.IO.FileMode.Append
-                                              : System.IO.FileMode.Open));
-    System.IO.FileAccess csAccess = (System.IO.FileAccess)(createMode || appendMode
+                                              : System.IO.FileMode.Open);
+    System.IO.FileAccess csAccess = createMode || appendMode
                                           ? (readMode ? System.IO.FileAccess.ReadWrite : System.IO.FileAccess.Write)
-                                              : System.IO.FileAccess.Read);
-    System.IO.FileShare csShare = (System.IO.FileShare)((appendMode || createMode) ? System.IO.FileShare.None
-                                                                                    : System.IO.FileShare.Read);
+                                              : System.IO.FileAccess.Read;
+    System.IO.FileShare csShare = (appendMode || createMode) ? System.IO.FileShare.None
+                                                                                    : System.IO.FileShare.Read;
     string fname = _eSystem._lCsharpstring(filename);
 	try {
       System.IO.FileStream fs = System.IO.File.Open(fname, csMode, csAccess, csShare);
