@@ -84,10 +84,9 @@ public static class _jBtree {
          if ((a.level() == 0) && (_jBtree._emaxLeafSize < a.length() + length())) {
            int fillup = length() < _jBtree._emaxLeafSize ? _jBtree._emaxLeafSize - length() : 0;
            _eLeafNode<X> result = (_eLeafNode<X>) this.Clone();
-           _eVector<X> aa = (_eVector<X>) result.v;
            _eVector<X> new_this = (_eVector<X>) (result.v.Clone());
            result.v = new_this;
-           new_this.insertSlice(((_eLeafNode<X>) a).v.getSection(), aa._oHash(), 0, fillup);
+           new_this.insertSlice(((_eLeafNode<X>) a).v.getSection(), v._oHash(), 0, fillup);
            _eLeafNode<X> razr = (_eLeafNode<X>) a.Clone();
            razr.delete(0, fillup);
            return new _eBranchNode<X>(result, razr);
@@ -314,9 +313,8 @@ public static class _jBtree {
        if (1 < lev) {
          _eVector<_eBaseNode<X>> new_this1 = (_eVector<_eBaseNode<X>>) (branch.Clone());
          branch = new_this1;
-         _eBranchNode<X> returnParam;
-         ((_eBranchNode<X>) new_this1._sm_last()).append(x, out returnParam);
-         _eBranchNode<X> overflow = returnParam;
+         _eBranchNode<X> overflow;
+         ((_eBranchNode<X>) new_this1._sm_last()).append(x, out overflow);
          if (overflow == null) {
            passback = null;
            len = len + x.length();
@@ -654,7 +652,6 @@ public static class _jBtree {
    }
 
    public override void swapelem(int a, int b) {
-     _eBranchNode<X> newthis = (_eBranchNode<X>)this.Clone();
      X tt = _oIndex(a), zz = _oIndex(b);
      _eSystem._lswap<X>(ref tt, ref zz);
      _oaIndex(a, tt);

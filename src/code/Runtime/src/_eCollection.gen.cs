@@ -524,10 +524,9 @@ namespace Ralroza
       	members = new _eLeafNode<T>();
       else
       {
-      _eSeq<T> retVal = this;
       _eBaseNode<T> newMembs = (_eBaseNode<T>)members.Clone();
       members = newMembs;
-      newMembs.doTake(_eSystem._oPred(retVal._oHash()));
+      newMembs.doTake(_eSystem._oPred(_oHash()));
       normalise();
       }
     }

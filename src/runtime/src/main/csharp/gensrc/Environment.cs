@@ -844,8 +844,7 @@ public sealed class Environment: _eAny {
     _eSystem.trace("setCurrentThreadPriority");
     if (_eSystem.enablePre) {
       _eSeq<int> range = _eSystem._oRange(1, 20);
-      bool xres = range._ovIn(priority);
-      if (! xres) {
+      if (! range._ovIn(priority)) {
         throw new _xPre("0,0");//"priority in 1 .. 20//assert"
       }
     }
