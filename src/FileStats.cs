@@ -9,20 +9,20 @@ namespace Ralroza {
         public int size;
         public override _eSeq<char> toString()
         {
-            _eSeq<_eSeq<char>> FileSeqV = new _eSeq<_eSeq<char>>()._lAppend(
+            _eSeq<_eSeq<char>> attribNames = new _eSeq<_eSeq<char>>()._lAppend(
                 ((attribs._ovIn(FileAttribute.read) ? _eSystem._lString("read") : null)),
                 ((attribs._ovIn(FileAttribute.write) ? _eSystem._lString("write") : null)),
                 ((attribs._ovIn(FileAttribute.archive) ? _eSystem._lString("archive") : null)),
                 ((attribs._ovIn(FileAttribute.system) ? _eSystem._lString("system") : null)))._lAppend(
                 ((attribs._ovIn(FileAttribute.hidden) ? _eSystem._lString("hidden") : null)));
 
-                _eSeq<_eSeq<char>>FileSeqVCollapsed = new _eSeq<_eSeq<char>>();
-                int attribCount = FileSeqV._oHash();
-                int iumber = 0;
-                while (attribCount != iumber) {
-                    if (FileSeqV._oIndex(iumber) != null)
-                        FileSeqVCollapsed = FileSeqVCollapsed.append(FileSeqV._oIndex(iumber));
-                    iumber = _eSystem._oSucc(iumber);
+                _eSeq<_eSeq<char>>presentNames = new _eSeq<_eSeq<char>>();
+                int attribCount = attribNames._oHash();
+                int index = 0;
+                while (attribCount != index) {
+                    if (attribNames._oIndex(index) != null)
+                        presentNames = presentNames.append(attribNames._oIndex(index));
+                    index = _eSystem._oSucc(index);
                 }
             return _eSystem._lString("FileStats object represents a ")._oPlusPlus(
                 ((attribs._ovIn(FileAttribute.directory)
@@ -32,7 +32,7 @@ namespace Ralroza {
                 ((_eSystem._lString(", Last-modified: "))._oPlusPlus(lastModified.toString())))._oPlusPlus(
                 ((_eSystem._lString(", Last-accessed: "))._oPlusPlus(lastAccessed.toString())))._oPlusPlus(
                 ((_eSystem._lString(", With attributes: "))._oPlusPlus(
-               RtsGlobals.interleave<char>(FileSeqVCollapsed, _eSystem._lString(";")))));
+               RtsGlobals.interleave<char>(presentNames, _eSystem._lString(";")))));
                 
         }
     

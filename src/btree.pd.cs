@@ -87,9 +87,9 @@ public static class _jBtree {
            _eVector<X> new_this = (_eVector<X>) (result.v.Clone());
            result.v = new_this;
            new_this.insertSlice(((_eLeafNode<X>) a).v.getSection(), v._oHash(), 0, fillup);
-           _eLeafNode<X> razr = (_eLeafNode<X>) a.Clone();
-           razr.delete(0, fillup);
-           return new _eBranchNode<X>(result, razr);
+           _eLeafNode<X> rest = (_eLeafNode<X>) a.Clone();
+           rest.delete(0, fillup);
+           return new _eBranchNode<X>(result, rest);
          } else {
            if (0 < a.level()) {
              return ((_eBranchNode<X>) a).prepend(this);
@@ -624,11 +624,11 @@ public static class _jBtree {
          ._oIndex(r._v0)).insertpoint(r._v1);
        _eVector<_eBaseNode<X>> new_this1 = (_eVector<_eBaseNode<X>>) (branch.Clone());
        branch = new_this1;
-       _eVector<_eBaseNode<X>> new_this1new_this2 = (_eVector<_eBaseNode<X>>) (((
+       _eVector<_eBaseNode<X>> childBranch = (_eVector<_eBaseNode<X>>) (((
          _eBranchNode<X>) branch._oIndex(r._v0)).branch.Clone());
        ((_eBranchNode<X>) new_this1._osIndex(r._v0)).branch =
-         new_this1new_this2;
-       return new_this1new_this2._osIndex(arg1._v0)._osIndex(arg1._v1);
+         childBranch;
+       return childBranch._osIndex(arg1._v0)._osIndex(arg1._v1);
      }
    }
 
@@ -643,11 +643,11 @@ public static class _jBtree {
          ._oIndex(r._v0)).insertpoint(r._v1);
        _eVector<_eBaseNode<X>> new_this1 = (_eVector<_eBaseNode<X>>) (branch.Clone());
        branch = new_this1;
-       _eVector<_eBaseNode<X>> new_this1new_this2 = (_eVector<_eBaseNode<X>>) (((
+       _eVector<_eBaseNode<X>> childBranch = (_eVector<_eBaseNode<X>>) (((
          _eBranchNode<X>) branch._oIndex(r._v0)).branch.Clone());
        ((_eBranchNode<X>) new_this1._osIndex(r._v0)).branch =
-         new_this1new_this2;
-       new_this1new_this2._osIndex(arg1._v0)._oaIndex(arg1._v1, _lExpr);
+         childBranch;
+       childBranch._osIndex(arg1._v0)._oaIndex(arg1._v1, _lExpr);
      }
    }
 

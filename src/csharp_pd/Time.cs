@@ -7,45 +7,45 @@ public sealed class Time : _eStorable {
   public _eRank _lRank(Time rhs) {
     if (this == rhs) return _eRank.same; {
       {
-        _eRank w = _eSystem._oRank(year, rhs.year);
-        if (w == _eRank.same) {
+        _eRank yearRank = _eSystem._oRank(year, rhs.year);
+        if (yearRank == _eRank.same) {
           {
-            _eRank getvarlast = _eSystem._oRank(month, rhs.month);
-            if (getvarlast == _eRank.same) {
+            _eRank monthRank = _eSystem._oRank(month, rhs.month);
+            if (monthRank == _eRank.same) {
               {
-                _eRank getvarlastnew_var = _eSystem._oRank(date, rhs.date);
-                if (getvarlastnew_var == _eRank.same) {
+                _eRank dateRank = _eSystem._oRank(date, rhs.date);
+                if (dateRank == _eRank.same) {
                   {
-                    _eRank getvarlastnew_var4 = _eSystem._oRank(day, rhs.day);
-                    if (getvarlastnew_var4 == _eRank.same) {
+                    _eRank dayRank = _eSystem._oRank(day, rhs.day);
+                    if (dayRank == _eRank.same) {
                       {
-                        _eRank getvarlastnew_var11 = _eSystem._oRank(hours, rhs.hours);
-                        if (getvarlastnew_var11 == _eRank.same) {
+                        _eRank hoursRank = _eSystem._oRank(hours, rhs.hours);
+                        if (hoursRank == _eRank.same) {
                           {
-                            _eRank getvarlastnew_var17 = _eSystem._oRank(minutes,
+                            _eRank minutesRank = _eSystem._oRank(minutes,
                               rhs.minutes);
-                            return getvarlastnew_var17 == _eRank.same ?
+                            return minutesRank == _eRank.same ?
                               _eSystem._oRank(seconds, rhs.seconds) :
-                              getvarlastnew_var17;
+                              minutesRank;
                           }
                         } else {
-                          return getvarlastnew_var11;
+                          return hoursRank;
                           }
                         }
                       } else {
-                        return getvarlastnew_var4;
+                        return dayRank;
                         }
                       }
                     } else {
-                      return getvarlastnew_var;
+                      return dateRank;
                       }
                     }
                   } else {
-                    return getvarlast;
+                    return monthRank;
                     }
                   }
                 } else {
-                  return w;
+                  return yearRank;
                   }
                 }
               }

@@ -74,12 +74,12 @@ public class _eEnum<X> : _eStorable, IEquatable<_eEnum<X>>, IComparable<_eEnum<X
 
   //This is a helper function for _eSystem, Range.
   public static _eSeq<X> _oRange(X _lArg1, X _lArg2) {
-    _eSeq<X> awyarg = new _eSeq<X>();
+    _eSeq<X> result = new _eSeq<X>();
     int min = Convert.ToInt32(_lArg1), max = Convert.ToInt32(_lArg2);
     for (int i = min; i <= max; i++) {
-      awyarg = awyarg._lAppend((X)Enum.ToObject(typeof(X), i));        
+      result = result._lAppend((X)Enum.ToObject(typeof(X), i));        
     }
-    return awyarg;
+    return result;
   }
 
   public static _eSeq<char> _ltoString(X _larg) {

@@ -578,8 +578,8 @@ namespace Ralroza
           bounds = bounds.front();
         else
         {
-          int preti = (bounds._oIndex(1) + bounds._oIndex(0))/2;
-          T pivotval = members._oIndex(preti);
+          int pivotIndex = (bounds._oIndex(1) + bounds._oIndex(0))/2;
+          T pivotval = members._oIndex(pivotIndex);
           int i = bounds._oIndex(0);
           int j = bounds._oIndex(1)-1;  // _oPred
           while (j >= i)
@@ -590,7 +590,7 @@ namespace Ralroza
               --j;
             else if (i==j)
             {
-              if (i<preti)
+              if (i<pivotIndex)
                 ++i;
               else
                 --j;
