@@ -234,7 +234,7 @@ namespace Ralroza {
     public Boolean _oLessLess(_eSet<X> other) {
       return _oLessLessEq(other) && (_oHash() < other._oHash());
     }
-    #endregion common bag/set methods
+    #endregion Set methods
 
     #region other bag/set methods
     

@@ -90,7 +90,7 @@ namespace Ralroza
 	}
 #endregion
     
-  } // _vAny
+  } // _eAny
 
   [Serializable]
   public class _eStorable : _eAny

@@ -1,5 +1,3 @@
-//  -*- Mode: Java -*-
-//
 namespace Ralroza {
 
 public sealed class Environment: _eAny {
@@ -894,7 +892,7 @@ public sealed class Environment: _eAny {
   
   public int clock() {
     _eSystem.trace("clock");
-    return (int)((System.DateTime.Now.Ticks - startTimeTicks)/10000);
+    return (int)((System.DateTime.Now.Ticks - startTimeTicks)/System.TimeSpan.TicksPerMillisecond);
   }
 
   public int clocksPerSecond() {

@@ -1,6 +1,3 @@
-//  -*- Mode: Java -*-
-//
-
 namespace Ralroza {
 
 public abstract class _xExceptionBase: System.Exception {
