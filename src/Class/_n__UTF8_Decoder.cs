@@ -9,21 +9,21 @@ namespace Ralroza
     {
       if ((0 == (bytesExpected)))
       {
-        if (((((bb) < (128))) && true))
+        if (bb < 128)
         {
           this.accum = bb;
           return;
         }
         else
         {
-          if (((((bb) < (192))) && true))
+          if (bb < 192)
           {
             this.accum = 0;
             return;
           }
           else
           {
-            if (((((bb) < (224))) && true))
+            if (bb < 224)
             {
               bytesExpected = 1;
               this.accum = _eSystem.byteAnd(bb, 0x1F);
@@ -31,7 +31,7 @@ namespace Ralroza
             }
             else
             {
-              if (((((bb) < (240))) && true))
+              if (bb < 240)
               {
                 bytesExpected = 2;
                 this.accum = _eSystem.byteAnd(bb, 0x0F);
