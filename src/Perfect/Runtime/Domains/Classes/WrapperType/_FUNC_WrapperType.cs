@@ -180,11 +180,7 @@ public void _osPlusPlus(_eMap<X,Y> other)
     { members = other.members;
       return; }
   for (_eNat i = 0; i != sizeOther; i = _eSystem._oSucc(i))
-  { _ePair<X,Y> temp2 =  other.members._oIndex(i);
-    _eMultiple_2<_eNat,_eNat> result = matchFirst(temp2.x);
-    if (result._v1 == result._v0) doInsert(result._v1,temp2);  
-    else _iz_append(temp2);
-  }
+    _iz_append(other.members._oIndex(i));
 }
 public _eMap<X,Y> _oPlusPlus(_eMap<X,Y> other)
 { 
