@@ -115,5 +115,11 @@ public class SocketTests {
     Assert.Equal(SocketError.wrongType, client.getLastError());
     server.closeSocket(new _eWrapper<bool>());
     client.closeSocket(new _eWrapper<bool>());
+    _eSocket unresolved = new _eSocket(Str("no-such-host.invalid"), port, SocketMode.server);
+    _eWrapper<bool> res = new _eWrapper<bool>();
+    unresolved.awaitConnection(res);
+    Assert.False(res.value);
+    unresolved.closeSocket(res);
+    Assert.True(res.value);
   }
 }

@@ -216,6 +216,8 @@ namespace Ralroza {
       socketStream = null;
       seError = SocketError.ioError;
       res.value = false;
+      if (serv_socket == null)
+        return;
       try {
         msgsock = serv_socket.Accept();
       } catch (SocketException) {
@@ -254,12 +256,12 @@ namespace Ralroza {
       _eSystem.trace("closeSocket");
       try {
         if (smMode == SocketMode.client) {
-          conn_socket.Close();
+          conn_socket?.Close();
         } else {
-          if (msgsock != null && msgsock.Connected) {
+          if (msgsock != null) {
             msgsock.Close();
           }
-          serv_socket.Close();
+          serv_socket?.Close();
         }
         res.value = true;
       } catch (IOException) {
