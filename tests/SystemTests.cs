@@ -80,6 +80,7 @@ public class SystemTests {
       Assert.True(_eSystem.enablePre);
       _xPre x = Assert.Throws<_xPre>(() => env.setCurrentThreadPriority(30));
       Assert.Equal("Precondition failure at 0,0", x.tostring());
+      Assert.Equal(x.tostring(), x.Message);
     } finally {
       env.clrRuntimeOption(DebugType.preConditions);
     }
@@ -117,7 +118,7 @@ public class SystemTests {
     Assert.Equal("Postcondition failure at f.pd:1,2", new _xPost("f.pd:1,2").tostring());
     Assert.Equal("Assertion failure at a", new _xEmbeddedAssert("a").tostring());
     Assert.Equal("All guards false at b", new _xNoChoice("b").tostring());
-    Assert.Equal("Class invariant failure at c", new _xClassInvariantItem("c", "d").tostring());
+    Assert.Equal("Class invariant failure at c, d", new _xClassInvariantItem("c", "d").tostring());
     Assert.Equal("Loop variant failure at e", new _xLoopDecrease("e").tostring());
     Assert.Equal("Loop invariant failure at f", new _xLoopInvariant("f").tostring());
     Assert.Equal("Post assertion failure at g", new _xPostAssert("g").tostring());

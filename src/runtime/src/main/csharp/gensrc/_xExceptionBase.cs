@@ -10,6 +10,10 @@ public abstract class _xExceptionBase: System.Exception {
     return exceptionName()+" at "+whereFrom;
   }
   
+  public override string Message {
+    get { return tostring(); }
+  }
+  
   public _xExceptionBase(string arg) {
     this.whereFrom = arg;
   }
