@@ -37,6 +37,10 @@ public class OrderingTests {
       new _ePair<int, int>(1, 0), new _ePair<int, int>(2, 0), new _ePair<int, int>(2, 1), new _ePair<int, int>(3, 0));
     _eSeq<_ePair<int, int>> r = s.orderedInsert(new _ePair<int, int>(2, 2), new ByFirst());
     Assert.Equal("seq{(1,0),(2,0),(2,1),(2,2),(3,0)}", Cs(r));
+    _eSeq<_ePair<int, int>> many = new _eSeq<_ePair<int, int>>();
+    for (int k = 0; k < 30; k++)
+      many._iz_append(new _ePair<int, int>(k, 9));
+    Assert.StartsWith("seq{(0,9),(1,0),(1,9),(2,0),(2,1),(2,9),(3,0),(3,9),(4,9)", Cs(s.orderedMerge(many, new ByFirst())));
   }
 
   [Fact]

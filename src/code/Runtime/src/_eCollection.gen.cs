@@ -117,7 +117,7 @@ namespace Ralroza
       int i = 0;
       while (count != i)
       {
-        T item = other._oIndex(i);
+        T item = other._oIndex(insertOthersAfter ? i : count - 1 - i);
         _eMultiple_2<int,int> range = binSearch(item, cp);
         doInsert(insertOthersAfter ? range._v1 : range._v0, item);
         i++;
