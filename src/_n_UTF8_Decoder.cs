@@ -96,7 +96,7 @@ namespace Ralroza {
         }
         public override char
         getCompletedCharacter() {
-            return ((char)accum);
+            return ((char)(accum <= char.MaxValue ? accum : replacementChar));
         }
 
 

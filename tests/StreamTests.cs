@@ -60,8 +60,8 @@ public class StreamTests : InTempDir {
 
   [Fact]
   public void DecodersReplaceBrokenSequencesAndSkipByteOrderMarks() {
-    MemoryStream bytes = new MemoryStream(new byte[] { 0xEF, 0xBB, 0xBF, 0x61, 0xC3, 0x28, 0x80, 0xF8, 0x62 });
-    Assert.Equal("a\uFFFD\uFFFD\uFFFDb", Decode(new _eStandardInputStream(bytes), new _n_UTF8_Decoder(), 5));
+    MemoryStream bytes = new MemoryStream(new byte[] { 0xEF, 0xBB, 0xBF, 0x61, 0xC3, 0x28, 0x80, 0xF8, 0xF0, 0x9F, 0x98, 0x80, 0x62 });
+    Assert.Equal("a\uFFFD\uFFFD\uFFFD\uFFFDb", Decode(new _eStandardInputStream(bytes), new _n_UTF8_Decoder(), 6));
     MemoryStream latin = new MemoryStream(new byte[] { 0xE9, 0x00, 0x41 });
     Assert.Equal("éA", Decode(new _eStandardInputStream(latin), CharEncoderDecoder.getDecoder(Str("default")), 2));
     MemoryStream ascii = new MemoryStream(new byte[] { 0xE9, 0x41 });
@@ -73,8 +73,8 @@ public class StreamTests : InTempDir {
     CharEncoder utf8 = CharEncoderDecoder.getEncoder(Str("utf8"));
     foreach (char c in "hé€")
       Assert.Equal(List(Bytes(utf8.encode(c))), List(Bytes(new _n__UTF8_Encoder().encode(c))));
-    MemoryStream bytes = new MemoryStream(new byte[] { 0x68, 0x80, 0xC3, 0xA9, 0xE2, 0x82, 0xAC });
-    Assert.Equal("hé€", Decode(new _eStandardInputStream(bytes), new _n__UTF8_Decoder(), 3));
+    MemoryStream bytes = new MemoryStream(new byte[] { 0x68, 0x80, 0xC3, 0xA9, 0xE2, 0x82, 0xAC, 0xF0, 0x9F, 0x98, 0x80 });
+    Assert.Equal("hé€\uFFFD", Decode(new _eStandardInputStream(bytes), new _n__UTF8_Decoder(), 4));
     MemoryStream letters = new MemoryStream(new byte[] { 0x75, 0x7A, 0x75, 0x7A });
     Assert.Equal("uz", Decode(new _eStandardInputStream(letters), new _n__AsciiDecoder(), 2));
     Assert.Equal("uz", Decode(new _eStandardInputStream(letters), new _n__DefaultDecoder(), 2));

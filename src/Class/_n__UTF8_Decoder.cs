@@ -73,7 +73,7 @@ namespace Ralroza
     }
     public override char getCompletedCharacter()
     {
-      return (char)(this.accum);
+      return (char)(this.accum <= char.MaxValue ? this.accum : 0xFFFD);
     }
     public bool _lEqual(_n__UTF8_Decoder _vArg_179_9)
     {
