@@ -123,6 +123,8 @@ public class FileTests : InTempDir {
     Assert.Equal(0, folder.size);
     Assert.Equal(new _eEnum<FileError>(FileError.fileNotFound), env.fileStatus(In("none")));
     Assert.Equal(new _eEnum<FileError>(FileError.directoryNotFound), env.fileStatus(In("none/")));
+    Assert.Equal(new _eEnum<FileError>(FileError.fileNotFound), env.fileStatus(Str("")));
+    Assert.True(((FileStats)env.fileStatus(Str("/"))).attribs._ovIn(FileAttribute.directory));
     Time t = new Time(30, 20, 10, 0, 15, 3, 2020);
     FileError e;
     env.forceFileTime(In("f"), t, t, out e);

@@ -316,7 +316,7 @@ public sealed class Environment: _eAny {
     string sysPath = _eSystem._lCsharpstring(pathname);
     bool withSep = false;
     int lstIndex = sysPath.Length - 1;
-    if (sysPath[lstIndex] == pathSeparator()) {
+    if (lstIndex > 0 && sysPath[lstIndex] == pathSeparator()) {
       sysPath = sysPath.Substring(0, lstIndex);
       withSep = true;
     }
