@@ -5,6 +5,10 @@ using Ralroza;
 public static class Program {
   public static int Main(string[] args) {
     Environment env = new Environment(System.Environment.ProcessPath);
+    if (args.Length != 1) {
+      env.printStdErr(_eSystem._lString("usage: Example <file>\n"));
+      return 2;
+    }
     _eSeq<int> seq = new _eSeq<int>()._lAppend(3, 1, 2);
     _eSet<int> set = seq.ran().append(4);
     _eMap<int, _eSeq<char>> map = new _eMap<int, _eSeq<char>>(seq, null,
